@@ -1,0 +1,6 @@
+/// <summary>
+/// A shared game-wide float constant.
+/// </summary>
+public static class CONSTVALUE {
+    public const float SKY_HEIGHT = 10f;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Cabbage : EnemyBullet
+{
+
+
+    protected override void Dead()
+    {
+        //死んだらオブジェクトを削除
+        Destroy(gameObject);
+    }
+}

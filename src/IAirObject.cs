@@ -1,0 +1,8 @@
+/*
+ * Exposes the shadow object that belongs to an airborne object.
+ */
+using UnityEngine;
+
+public interface IAirObject {
+    GameObject GetShadow();
+}

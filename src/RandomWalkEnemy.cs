@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RandomWalkEnemy : EnemyBase
+{
+    protected override void EnemyInit()
+    {
+        base.EnemyInit();
+    }
+}

@@ -1,0 +1,6 @@
+/*
+ * An empty component that adds no behaviour.
+ */
+using UnityEngine;
+
+public class ThankyouForPlaying : MonoBehaviour {}

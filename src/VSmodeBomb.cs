@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class VSmodeBomb : Bomb
+{
+    protected override void DoBeforeAwake()
+    {
+        isVSmode = true;
+        enableInducedExplosion = true;
+    }
+}
