@@ -1,15 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-//難易度によって登場するかどうかを決める
-public enum Difficulity
-{
-    Easy,
-    Normal,
-    Hard,
-}
-
-
 public class EnemyBase : CharcterBase, IEnemy, IAirObject
 {
 

@@ -1,0 +1,205 @@
+// Stand-in for the Unity engine (not the engine itself): plain 2D physics. Bodies move by their
+// velocity each fixed step, with gravity, drag, forces and constraints; nothing is pushed apart.
+// Overlapping colliders get the trigger or collision messages; area and line queries use boxes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode2D { Force, Impulse }
+
+    [Flags]
+    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float angularVelocity;
+        public float gravityScale = 1f;
+        public float drag;
+        public float mass = 1f;
+        public bool isKinematic;
+        public RigidbodyConstraints2D constraints;
+        [NonSerialized] Vector2 force;
+
+        public bool freezeRotation
+        {
+            get { return (constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
+            set { constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation; }
+        }
+
+        public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
+        {
+            if (mode == ForceMode2D.Impulse) velocity += f / mass;
+            else force += f;
+        }
+
+        public void AddTorque(float torque) => angularVelocity += torque / mass;
+
+        internal void Step(float dt)
+        {
+            if (!isKinematic) velocity += (new Vector2(0, -9.81f) * gravityScale + force / mass) * dt;
+            force = Vector2.zero;
+            velocity *= 1f / (1f + drag * dt);
+            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
+            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
+            transform.position += (Vector3)(velocity * dt);
+            if (!freezeRotation) transform.rotation = transform.rotation * Quaternion.Euler(0, 0, angularVelocity * dt);
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+
+        internal Vector2 Center => (Vector2)transform.position + offset;
+
+        internal virtual Vector2 Extents => Vector2.zero;
+
+        public Bounds bounds => new Bounds(Center, (Vector3)(Extents * 2));
+
+        internal Rigidbody2D Body
+        {
+            get
+            {
+                for (var t = transform; t != null; t = t.parent)
+                    if (t.GetComponent<Rigidbody2D>() is Rigidbody2D body) return body;
+                return null;
+            }
+        }
+
+        internal bool Live => enabled && !destroyed && !marked && !gameObject.Dying && gameObject.activeInHierarchy;
+
+        internal bool MeetsBox(Vector2 min, Vector2 max)
+        {
+            Vector2 c = Center, e = Extents;
+            return c.x + e.x >= min.x && c.x - e.x <= max.x && c.y + e.y >= min.y && c.y - e.y <= max.y;
+        }
+
+        internal virtual bool Overlaps(Collider2D other) => other.MeetsBox(Center - Extents, Center + Extents);
+
+        // The segment from a to b crosses the collider's box (slab test).
+        internal bool Crosses(Vector2 a, Vector2 b)
+        {
+            Vector2 min = Center - Extents, max = Center + Extents, d = b - a;
+            float t0 = 0f, t1 = 1f;
+            float[] start = { a.x, a.y }, delta = { d.x, d.y }, lo = { min.x, min.y }, hi = { max.x, max.y };
+            for (int i = 0; i < 2; i++)
+            {
+                if (Math.Abs(delta[i]) < 1e-7f)
+                {
+                    if (start[i] < lo[i] || start[i] > hi[i]) return false;
+                    continue;
+                }
+                float u = (lo[i] - start[i]) / delta[i], v = (hi[i] - start[i]) / delta[i];
+                t0 = Math.Max(t0, Math.Min(u, v));
+                t1 = Math.Min(t1, Math.Max(u, v));
+                if (t0 > t1) return false;
+            }
+            return true;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = new Vector2(1, 1);
+
+        internal override Vector2 Extents =>
+            new Vector2(size.x * Math.Abs(transform.localScale.x), size.y * Math.Abs(transform.localScale.y)) * 0.5f;
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+
+        internal float WorldRadius => radius * Math.Max(Math.Abs(transform.localScale.x), Math.Abs(transform.localScale.y));
+
+        internal override Vector2 Extents => new Vector2(WorldRadius, WorldRadius);
+
+        internal override bool Overlaps(Collider2D other)
+        {
+            if (other is CircleCollider2D circle)
+                return (Center - circle.Center).magnitude <= WorldRadius + circle.WorldRadius;
+            Vector2 min = other.Center - other.Extents, max = other.Center + other.Extents;
+            var nearest = new Vector2(Mathf.Clamp(Center.x, min.x, max.x), Mathf.Clamp(Center.y, min.y, max.y));
+            return (Center - nearest).magnitude <= WorldRadius;
+        }
+    }
+
+    public class Collision2D
+    {
+        public Collider2D collider { get; internal set; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Transform transform => collider.transform;
+    }
+
+    public static class LayerMask
+    {
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player", "Enemy", "Air", "DroppingObject" };
+
+        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+    }
+
+    public static class Physics2D
+    {
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Reset() => touching.Clear();
+
+        static List<Collider2D> Colliders() =>
+            Engine.ActiveObjects().SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.Live).ToList();
+
+        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB)
+        {
+            var min = new Vector2(Math.Min(pointA.x, pointB.x), Math.Min(pointA.y, pointB.y));
+            var max = new Vector2(Math.Max(pointA.x, pointB.x), Math.Max(pointA.y, pointB.y));
+            return Colliders().Where(c => c.MeetsBox(min, max)).ToArray();
+        }
+
+        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end) =>
+            Colliders().Where(c => c.Crosses(start, end)).Select(c => new RaycastHit2D { collider = c }).ToArray();
+
+        internal static void Simulate(float dt)
+        {
+            foreach (var body in Engine.ActiveObjects().Select(o => o.GetComponent<Rigidbody2D>()).Where(b => b != null && !b.gameObject.Dying).ToList())
+                body.Step(dt);
+
+            var colliders = Colliders();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    if (a.gameObject == b.gameObject || (a.Body == null && b.Body == null) || !a.Overlaps(b)) continue;
+                    now.Add((a, b));
+                    Contact(a, b, touching.Contains((a, b)) ? "Stay" : "Enter");
+                }
+            foreach (var pair in touching)
+                if (!now.Contains(pair) && pair.Item1.Live && pair.Item2.Live) Contact(pair.Item1, pair.Item2, "Exit");
+            touching = now;
+        }
+
+        static void Contact(Collider2D a, Collider2D b, string phase)
+        {
+            if (!a.Live || !b.Live) return;
+            if (a.isTrigger || b.isTrigger)
+            {
+                Engine.Broadcast(a.gameObject, "OnTrigger" + phase + "2D", b);
+                Engine.Broadcast(b.gameObject, "OnTrigger" + phase + "2D", a);
+            }
+            else
+            {
+                Engine.Broadcast(a.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = b });
+                Engine.Broadcast(b.gameObject, "OnCollision" + phase + "2D", new Collision2D { collider = a });
+            }
+        }
+    }
+}
