@@ -11,7 +11,7 @@ static class Build
         var go = new GameObject(name);
         if (tag != null) go.tag = tag;
         go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, y, 0);
+        go.transform.position = new Vector3(x, y, 0);
         return go;
     }
 

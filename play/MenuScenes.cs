@@ -18,6 +18,7 @@ public static partial class Scenes
         Engine.RegisterScene("RankingHard", () => Ranking<Ranking_Hard>());
         Engine.RegisterScene("VSModeMenu", VSModeMenu);
         Engine.RegisterScene("EndRoll", EndRoll);
+        RegisterStages();
     }
 
     static void Title()
