@@ -111,14 +111,11 @@ public class StageTests
         Assert.Equal(new Vector3(0, -5, 0), Player.transform.position);
     }
 
-    static int Frames(float distance, float speed) => (int)System.Math.Round(System.Math.Abs(distance) / speed * 60);
-
-    /// <summary>Walks to a point, first up or down, then across, as a player steers by eye.</summary>
-    static Session GoTo(Session s, float x, float y)
+    /// <summary>Sets both axes toward a point, as a player steers by eye.</summary>
+    static void Steer(Session s, Vector3 target)
     {
-        var p = Player.transform.position;
-        s = Walk(s, "Vertical " + System.Math.Sign(y - p.y), Frames(y - p.y, 8.5f));
-        return Walk(s, "Horizontal " + System.Math.Sign(x - Player.transform.position.x), Frames(x - Player.transform.position.x, 8.5f));
+        var d = target - Player.transform.position;
+        s.Do($"axis Horizontal {System.Math.Clamp(d.x * 4, -1, 1)}", $"axis Vertical {System.Math.Clamp(d.y * 4, -1, 1)}");
     }
 
     [Fact]
@@ -128,20 +125,39 @@ public class StageTests
         s = Walk(s, "Horizontal 1", 160);
         Assert.Equal(GameState.BossBattle, Find<StageManager>().StateOfGame);
         Assert.Equal("sound: K12", s.Lines.Last(l => l.StartsWith("sound: K")));
+        // A player watches the boss: waits above it, then draws around it toward the side it moves to,
+        // and lets go early when hit or out of energy.
         var boss = Find<SuperSyatiku>();
-        string dbg = "";
-        for (int i = 0; i < 15 && boss.HP > 0; i++)
+        bool drawing = false;
+        Vector3 start = Vector3.zero;
+        int hp = 0;
+        float side = 1;
+        for (int step = 0; step < 2400 && boss.HP > 0; step++)
         {
-            for (int pass = 0; pass < 2; pass++)
-                s = GoTo(s, boss.transform.position.x - 2, boss.transform.position.y - 3);
-            var b = boss.transform.position;
-            float vx = boss.GetComponent<Rigidbody2D>().velocity.x;
-            float length = (b.x + 3 - Player.transform.position.x + vx * 4.2f / 7.9f) / (1 - vx / 7.9f);
-            if (length > 0) s = Draw(s, "Horizontal 1", Frames(length, 7.9f), "Vertical 1", Frames(4.2f, 7.9f));
-            s.Do("wait 20");
-            dbg += $"[{i}] boss {b} -> {boss.transform.position} v {vx} HP {boss.HP} player {Player.transform.position} hp {Player.HP} len {length} E {Player.KakomiEnergy}\n";
+            Vector3 b = boss.transform.position, p = Player.transform.position;
+            if (!drawing)
+            {
+                var above = new Vector3(b.x, b.y + 3.6f);
+                if ((above - p).magnitude < 0.6f && Player.KakomiEnergy > 90)
+                {
+                    s.Do("hold KakomiButton");
+                    side = boss.GetComponent<Rigidbody2D>().velocity.x >= 0 ? 1 : -1;
+                    drawing = true;
+                    start = p;
+                    hp = Player.HP;
+                }
+                else if (p.y < b.y + 3.4f)
+                    Steer(s, new Vector3(b.x + (p.x < b.x ? -4.4f : 4.4f), b.y + 3.8f));
+                else Steer(s, above);
+            }
+            else if (System.Math.Min(start.x, p.x) < b.x - 0.9f && System.Math.Max(start.x, p.x) > b.x + 0.9f && start.y > b.y + 1 && p.y < b.y - 1.2f
+                || Player.KakomiEnergy < 5 || Player.HP < hp)
+            {
+                s.Do("release KakomiButton");
+                drawing = false;
+            }
+            else Steer(s, (p.x - b.x) * side < 3.5f ? new Vector3(b.x + 3.9f * side, start.y) : new Vector3(b.x + 3.9f * side, b.y - 1.6f));
         }
-        Assert.True(boss.HP <= 0, dbg + string.Join("|", s.Lines.Where(l => !l.StartsWith("sound"))));
         s.Do("wait 150");
         Assert.Equal(GameState.LevelClear, Find<StageManager>().StateOfGame);
         s.Do("wait 200", "press Return", "wait 1");
