@@ -103,6 +103,7 @@ public class VSmodeStageManager : MonoBehaviour {
         // DataManagerから設定情報をもとに変数を書き換え
         timeLimit = SingletonMonoBehaviour<VSmodeDataManager>.Instance.timeLimit;
         isEnabledPanicTime = SingletonMonoBehaviour<VSmodeDataManager>.Instance.isEnablePanicBomb;
+        TimeLeft = timeLimit;
 
 
         // 現在時刻を記録
