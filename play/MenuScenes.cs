@@ -19,6 +19,7 @@ public static partial class Scenes
         Engine.RegisterScene("VSModeMenu", VSModeMenu);
         Engine.RegisterScene("EndRoll", EndRoll);
         RegisterStages();
+        Engine.RegisterScene("VSmodeTest", VSmodeTest);
     }
 
     static void Title()
