@@ -15,10 +15,9 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
+        internal float angularVelocity;
         public float gravityScale = 1f;
         public float drag;
-        public float mass = 1f;
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
         [NonSerialized] Vector2 force;
@@ -31,15 +30,15 @@ namespace UnityEngine
 
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
-            if (mode == ForceMode2D.Impulse) velocity += f / mass;
+            if (mode == ForceMode2D.Impulse) velocity += f;
             else force += f;
         }
 
-        public void AddTorque(float torque) => angularVelocity += torque / mass;
+        public void AddTorque(float torque) => angularVelocity += torque;
 
         internal void Step(float dt)
         {
-            if (!isKinematic) velocity += (new Vector2(0, -9.81f) * gravityScale + force / mass) * dt;
+            if (!isKinematic) velocity += (new Vector2(0, -9.81f) * gravityScale + force) * dt;
             force = Vector2.zero;
             velocity *= 1f / (1f + drag * dt);
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
@@ -52,9 +51,8 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
-        internal Vector2 Center => (Vector2)transform.position + offset;
+        internal Vector2 Center => transform.position;
 
         internal virtual Vector2 Extents => Vector2.zero;
 

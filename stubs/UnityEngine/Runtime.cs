@@ -12,7 +12,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime = 0.02f;
-        public static float unscaledTime { get; private set; }
+        internal static float unscaledTime { get; private set; }
         static float frameDeltaTime;
 
         internal static void Reset()
@@ -71,7 +71,6 @@ namespace UnityEngine
         public static bool GetButton(string name) => held.Contains(name);
         public static bool GetButtonDown(string name) => down.Contains(name);
         public static bool GetButtonUp(string name) => up.Contains(name);
-        public static bool GetKey(KeyCode key) => held.Contains(key.ToString());
         public static bool GetKeyDown(KeyCode key) => down.Contains(key.ToString());
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0f;
     }
@@ -79,8 +78,7 @@ namespace UnityEngine
     public static class Screen
     {
         public static bool fullScreen = true;
-        public static int width => 1920;
-        public static int height => 1080;
+        internal const int width = 1920, height = 1080;
     }
 
     public enum RuntimePlatform { LinuxPlayer, WindowsEditor, WindowsPlayer }
@@ -121,8 +119,6 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Abs(float f) => Math.Abs(f);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
     }
 }

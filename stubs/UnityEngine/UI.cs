@@ -25,8 +25,8 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         public static EventSystem current => FindObjectOfType<EventSystem>();
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        internal GameObject selected;
+        public void SetSelectedGameObject(GameObject selected) => this.selected = selected;
     }
 }
 
