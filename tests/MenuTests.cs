@@ -61,6 +61,17 @@ public class MenuTests
     }
 
     [Fact]
+    public void GameOverContinueReloadsTheStoredStageWithHalfTheScore()
+    {
+        var s = new Session();
+        Data.SetScore(1001);
+        Data.SetLastStageName("Stage2");
+        s.Load("GameOver").Do("click Continue", "wait 1");
+        Assert.Equal("Stage2", Scene);
+        Assert.Equal("Score:500", Find<Text>("Score").text);
+    }
+
+    [Fact]
     public void GameOverTitleAsksANameRefusesAnEmptyOneAndSavesIt()
     {
         var s = new Session();
