@@ -107,22 +107,30 @@ public static partial class Scenes
         return house;
     }
 
+    /// <summary>A player with its line and barrier-block prefabs and its two AudioSources.</summary>
+    static GameObject PlayerObject<T>(string name, float x, float y, params (string, object)[] fields) where T : Player
+    {
+        var line = Obj("Line");
+        line.AddComponent<LineRenderer>();
+        var block = Body("BarrierBlock", 0, 0, null, "BarrierBlock", rigid: false);
+        block.AddComponent<BarrierBlock>();
+        block.AddComponent<AdjustBlockTexture>();
+        var player = Body(name, x, y, null, "Player", circle: true);
+        player.layer = LayerMask.NameToLayer("Player");
+        player.AddComponent<Animator>();
+        var script = Add<T>(player, ("linePrefab", Prefab(line)), ("blockPrefab", Prefab(block)), ("damageFont", new Font()),
+            ("drawingSEsourse", player.AddComponent<AudioSource>()), ("energyAlarmSESourse", player.AddComponent<AudioSource>()));
+        foreach (var (field, value) in fields) Engine.Set(script, field, value);
+        return player;
+    }
+
     static void Stage(string nextScene, Action content)
     {
         Managers();
         var camera = Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
         UI("DamageCanvas").tag = "DamageCanvas";
 
-        var line = Obj("Line");
-        line.AddComponent<LineRenderer>();
-        var block = Body("BarrierBlock", 0, 0, null, "BarrierBlock", rigid: false);
-        block.AddComponent<BarrierBlock>();
-        block.AddComponent<AdjustBlockTexture>();
-        var player = Body("Player", 0, 0, null, "Player", circle: true);
-        player.layer = LayerMask.NameToLayer("Player");
-        player.AddComponent<Animator>();
-        Add<Player>(player, ("linePrefab", Prefab(line)), ("blockPrefab", Prefab(block)), ("damageFont", new Font()),
-            ("drawingSEsourse", player.AddComponent<AudioSource>()), ("energyAlarmSESourse", player.AddComponent<AudioSource>()));
+        PlayerObject<Player>("Player", 0, 0);
 
         var image = Obj("GameOverImage");
         image.AddComponent<SpriteRenderer>();

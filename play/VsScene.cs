@@ -5,28 +5,14 @@ using static Build;
 
 public static partial class Scenes
 {
-    static GameObject VsPlayer(int number, float x, float y)
-    {
-        var line = Obj("Line");
-        line.AddComponent<LineRenderer>();
-        var block = Body("BarrierBlock", 0, 0, null, "BarrierBlock", rigid: false);
-        block.AddComponent<BarrierBlock>();
-        var player = Body("Player" + number, x, y, null, "Player", circle: true);
-        player.layer = LayerMask.NameToLayer("Player");
-        player.AddComponent<Animator>();
-        Add<Player_VS>(player, ("playerNum", number), ("linePrefab", Prefab(line)), ("blockPrefab", Prefab(block)), ("damageFont", new Font()),
-            ("drawingSEsourse", player.AddComponent<AudioSource>()), ("energyAlarmSESourse", player.AddComponent<AudioSource>()));
-        return player;
-    }
-
     static void VSmodeTest()
     {
         Managers(true);
         Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
         UI("DamageCanvas").tag = "DamageCanvas";
         Walls(-15, 15, -9, 9);
-        var player1 = VsPlayer(1, -4, -3);
-        var player2 = VsPlayer(2, 0, 0);
+        var player1 = PlayerObject<Player_VS>("Player1", -4, -3, ("playerNum", 1));
+        var player2 = PlayerObject<Player_VS>("Player2", 0, 0, ("playerNum", 2));
         var area = Body("BombingArea", 0, 0, null, null, 26, 14, trigger: true, rigid: false);
         var explosion = Body("BombExplosion", 0, 0, null, "Explosion", 3, trigger: true, rigid: false, circle: true);
         explosion.AddComponent<BombExplosion>();
