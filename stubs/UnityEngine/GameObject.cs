@@ -63,7 +63,7 @@ namespace UnityEngine
             return c;
         }
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             var c = AddComponentQuietly(type);
             if (!Engine.loading && !prefab && activeInHierarchy) Engine.Awake(c);
@@ -72,13 +72,13 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        internal Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        internal T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
             if (includeInactive || activeInHierarchy)
@@ -113,10 +113,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component
@@ -182,6 +178,5 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) =>
             StartCoroutine((IEnumerator)Messages.Find(GetType(), methodName, 0).Invoke(this, null));
 
-        public void StopAllCoroutines() => coroutines.Clear();
     }
 }

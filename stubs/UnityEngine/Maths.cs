@@ -80,8 +80,6 @@ namespace UnityEngine
     {
         internal float degrees;
 
-        public static Quaternion identity => new Quaternion();
-
         public static Quaternion Euler(float x, float y, float z) => new Quaternion { degrees = z };
 
         public static Quaternion AngleAxis(float angle, Vector3 axis) => new Quaternion { degrees = axis.z < 0 ? -angle : angle };

@@ -12,7 +12,7 @@ namespace UnityEngine
         [System.NonSerialized] private Transform parentField;
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Quaternion rotation = Quaternion.identity;
+        public Quaternion rotation;
 
         public Transform parent
         {
