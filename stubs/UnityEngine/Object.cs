@@ -99,20 +99,21 @@ namespace UnityEngine
             return go;
         }
 
-        // Serialized fields as the engine would copy them: public and not [NonSerialized], or
-        // [SerializeField]; the stand-in's own components copy all of their state.
-        static void CopyFields(Component from, Component to, Dictionary<object, object> map)
+        // Serialized fields as the engine keeps them: public and not [NonSerialized], or
+        // [SerializeField]; the stand-in's own components keep all of their state.
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+            for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
             {
                 bool own = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsNotSerialized) continue;
-                    if (!own && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    f.SetValue(to, Remap(f.GetValue(from), map));
-                }
+                    if (!f.IsNotSerialized && (own || f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) yield return f;
             }
+        }
+
+        static void CopyFields(Component from, Component to, Dictionary<object, object> map)
+        {
+            foreach (var f in SerializedFields(from.GetType())) f.SetValue(to, Remap(f.GetValue(from), map));
         }
 
         static object Remap(object value, Dictionary<object, object> map)
