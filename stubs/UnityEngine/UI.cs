@@ -61,6 +61,14 @@ namespace UnityEngine.UI
     {
         public bool interactable = true;
         public void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
+
+        // A new value is kept and reported to the listeners; the same value is not.
+        protected static void Change<T>(ref T field, T value, UnityEvent<T> changed)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value)) return;
+            field = value;
+            changed.Invoke(value);
+        }
     }
 
     public class Button : Selectable
@@ -78,13 +86,7 @@ namespace UnityEngine.UI
         public float value
         {
             get { return current; }
-            set
-            {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (v == current) return;
-                current = v;
-                onValueChanged.Invoke(v);
-            }
+            set { Change(ref current, Mathf.Clamp(value, minValue, maxValue), onValueChanged); }
         }
     }
 
@@ -96,12 +98,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return on; }
-            set
-            {
-                if (value == on) return;
-                on = value;
-                onValueChanged.Invoke(value);
-            }
+            set { Change(ref on, value, onValueChanged); }
         }
     }
 
@@ -113,12 +110,7 @@ namespace UnityEngine.UI
         public int value
         {
             get { return current; }
-            set
-            {
-                if (value == current) return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
+            set { Change(ref current, value, onValueChanged); }
         }
     }
 
