@@ -80,12 +80,11 @@ public static partial class Scenes
 
     static GameObject Bullet<T>(string name) where T : EnemyBullet => EnemyPrefab<T>(name);
 
-    static GameObject BombPrefab(string name = "Bomb")
+    static GameObject BombPrefab<T>(string name, float firstHight) where T : Bomb
     {
         var explosion = Body("BombExplosion", 0, 0, null, "Explosion", 3, trigger: true, rigid: false, circle: true);
         explosion.AddComponent<BombExplosion>();
-        var bomb = EnemyPrefab<Bomb>(name, ("firstHight", 3f), ("bombExplosion", Prefab(explosion)));
-        return bomb;
+        return EnemyPrefab<T>(name, ("firstHight", firstHight), ("bombExplosion", Prefab(explosion)));
     }
 
     /// <summary>A house whose box reveals its children when the player enters.</summary>
@@ -212,7 +211,7 @@ public static partial class Scenes
         Obj("BGM").AddComponent<Stage3BGMStarter>();
         Walls(-12, 40, -12, 12);
         CheckPoint(0, 0, -5);
-        var bomb = BombPrefab();
+        var bomb = BombPrefab<Bomb>("Bomb", 3f);
         Enemy<RandomWalkEnemy>("RandomWalkEnemy", 4, 2);
         var drone = Enemy<Drone>("Drone", 4, 2, null, ("explosionEffect", Effect("Explosion")), ("bomb", bomb),
             ("moveSpeed", 0f), ("limitPlayerDistance", 100f));
@@ -241,8 +240,9 @@ public static partial class Scenes
         Walls(-12, 40, -12, 12);
         CheckPoint(10, 20, 0);
         var moveArea = Body("AttackShipMoveArea", 33, 0, null, null, 6, 12, trigger: true, rigid: false);
+        var bomb = BombPrefab<Bomb>("Bomb", 3f);
         BossHouse<Stage3BossBGMStarter>(30, 0, parent => Enemy<AttackShip>("AttackShip", 34, 0, parent, ("moveArea", moveArea),
-            ("bomb", BombPrefab()), ("missle", Missile<Missile>("Missile")), ("enemyBullet", Bullet<EnemyBullet>("EnemyBullet")),
-            ("bombingShip", EnemyPrefab<BombingShip>("BombingShip", ("bomb", BombPrefab()))), ("bombAnimation", Effect("ExplosionAnime"))));
+            ("bomb", bomb), ("missle", Missile<Missile>("Missile")), ("enemyBullet", Bullet<EnemyBullet>("EnemyBullet")),
+            ("bombingShip", EnemyPrefab<BombingShip>("BombingShip", ("bomb", bomb))), ("bombAnimation", Effect("ExplosionAnime"))));
     }
 }

@@ -14,9 +14,7 @@ public static partial class Scenes
         var player1 = PlayerObject<Player_VS>("Player1", -4, -3, ("playerNum", 1));
         var player2 = PlayerObject<Player_VS>("Player2", 0, 0, ("playerNum", 2));
         var area = Body("BombingArea", 0, 0, null, null, 26, 14, trigger: true, rigid: false);
-        var explosion = Body("BombExplosion", 0, 0, null, "Explosion", 3, trigger: true, rigid: false, circle: true);
-        explosion.AddComponent<BombExplosion>();
-        var bomb = EnemyPrefab<VSmodeBomb>("VSmodeBomb", ("firstHight", 10f), ("bombExplosion", Prefab(explosion)));
+        var bomb = BombPrefab<VSmodeBomb>("VSmodeBomb", 10f);
 
         var hud = Canvas("HUD").transform;
         var gui = Obj("VSmodeGUIManager");
