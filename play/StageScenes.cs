@@ -44,6 +44,20 @@ public static partial class Scenes
         return go;
     }
 
+    /// <summary>Gives the object's collider the material of a body that keeps its speed when it bounces.</summary>
+    static GameObject Bouncy(GameObject go)
+    {
+        go.GetComponent<Collider2D>().sharedMaterial = new PhysicsMaterial2D { bounciness = 1 };
+        return go;
+    }
+
+    /// <summary>Gives a body that is pushed and never slows itself the drag its prefab carries.</summary>
+    static GameObject Drag(GameObject go, float drag)
+    {
+        go.GetComponent<Rigidbody2D>().drag = drag;
+        return go;
+    }
+
     static GameObject EnemyPrefab<T>(string name, params (string, object)[] fields) where T : EnemyBase =>
         Prefab(Enemy<T>(name, 0, 0, null, fields));
 
@@ -62,12 +76,12 @@ public static partial class Scenes
         return go;
     }
 
-    static void Walls(float left, float right, float bottom, float top)
+    static void Walls(float left, float right, float bottom, float top, Transform parent = null)
     {
-        Body("WallTop", (left + right) / 2, top, null, "Field", right - left, 1, rigid: false);
-        Body("WallBottom", (left + right) / 2, bottom, null, "Field", right - left, 1, rigid: false);
-        Body("WallLeft", left, (bottom + top) / 2, null, "Field", 1, top - bottom, rigid: false);
-        Body("WallRight", right, (bottom + top) / 2, null, "Field", 1, top - bottom, rigid: false);
+        Body("WallTop", (left + right) / 2, top, parent, "Field", right - left, 1, rigid: false);
+        Body("WallBottom", (left + right) / 2, bottom, parent, "Field", right - left, 1, rigid: false);
+        Body("WallLeft", left, (bottom + top) / 2, parent, "Field", 1, top - bottom, rigid: false);
+        Body("WallRight", right, (bottom + top) / 2, parent, "Field", 1, top - bottom, rigid: false);
     }
 
     static void CheckPoint(int number, float x, float y)
@@ -87,10 +101,12 @@ public static partial class Scenes
         return EnemyPrefab<T>(name, ("firstHight", firstHight), ("bombExplosion", Prefab(explosion)));
     }
 
-    /// <summary>A house whose box reveals its children when the player enters.</summary>
+    /// <summary>A house whose box reveals its children when the player enters: its walls, just outside the box, and its enemies.</summary>
     static GameObject House<T>(string name, float x, float y, float size) where T : MonsterHouse
     {
         var house = Body(name, x, y, null, null, size, size, trigger: true, rigid: false);
+        float wall = size / 2 + 2;
+        Walls(x - wall, x + wall, y - wall, y + wall, house.transform);
         Add<T>(house, ("appearParticle", Effect("AppearParticle")));
         return house;
     }
@@ -99,8 +115,6 @@ public static partial class Scenes
     {
         var house = House<BossHouse>("BossHouse", x, y, 16);
         house.AddComponent<TStarter>();
-        Body("ArenaWallLeft", x - 8, y, null, "Field", 1, 16, rigid: false);
-        Body("ArenaWallRight", x + 8, y, null, "Field", 1, 16, rigid: false);
         Engine.Set(house.GetComponent<BossHouse>(), "cameraFixPoint", Obj("CameraFixPoint", null, null, x, y));
         Engine.Set(house.GetComponent<BossHouse>(), "boss", boss(house.transform));
         return house;
@@ -164,7 +178,7 @@ public static partial class Scenes
         var house = House<MonsterHouse>("MonsterHouse", -6, -9, 4).transform;
         Enemy<FollowEnemy>("FollowEnemy", -7, -9, house);
         Enemy<RectFollowEnemy>("RectFollowEnemy", -5, -9, house);
-        Enemy<RefrectWalkEnemy>("RefrectWalkEnemy", -6, -10, house, ("firstDir", new Vector2(1, 1)));
+        Bouncy(Enemy<RefrectWalkEnemy>("RefrectWalkEnemy", -6, -10, house, ("firstDir", new Vector2(1, 1))));
 
         BossHouse<Stage1BossBGMStarter>(30, 0, parent =>
         {
@@ -172,7 +186,7 @@ public static partial class Scenes
             energyBullet.GetComponent<Collider2D>().isTrigger = true;
             return Enemy<SuperSyatiku>("SuperSyatiku", 30, 2, parent, ("energyBullet", energyBullet),
                 ("missle", Missile<Missile>("Missile")), ("normalBullet", Bullet<EnemyBullet>("EnemyBullet")),
-                ("appearParticle", Effect("AppearParticle")));
+                ("appearParticle", Effect("AppearParticle")), ("isouSpeed", 2f));
         });
     }
 
@@ -199,8 +213,8 @@ public static partial class Scenes
 
         var amebas = Obj("AmabaSet", null, "EnemySet", -8, -8);
         amebas.AddComponent<AmabaSet>();
-        Enemy<Ameba>("Ameba", -8, -8, amebas.transform);
-        Enemy<Ameba>("Ameba", -7, -8, amebas.transform);
+        Drag(Enemy<Ameba>("Ameba", -8, -8, amebas.transform), 5);
+        Drag(Enemy<Ameba>("Ameba", -7, -8, amebas.transform), 5);
 
         BossHouse<Stage2BossBGMStarter>(30, 0, parent => Enemy<SubMarine>("SubMarine", 30, 2, parent,
             ("normalBullet", bullet), ("missle", Missile<NonFollowMissile>("NonFollowMissile"))));
@@ -213,24 +227,24 @@ public static partial class Scenes
         CheckPoint(0, 0, -5);
         var bomb = BombPrefab<Bomb>("Bomb", 3f);
         Enemy<RandomWalkEnemy>("RandomWalkEnemy", 4, 2);
-        var drone = Enemy<Drone>("Drone", 4, 2, null, ("explosionEffect", Effect("Explosion")), ("bomb", bomb),
-            ("moveSpeed", 0f), ("limitPlayerDistance", 100f));
-        Enemy<Kurage>("Kurage", 16, 8);
+        var drone = Drag(Enemy<Drone>("Drone", 4, 2, null, ("explosionEffect", Effect("Explosion")), ("bomb", bomb),
+            ("moveSpeed", 0f), ("limitPlayerDistance", 100f)), 3);
+        Drag(Enemy<Kurage>("Kurage", 16, 8), 2);
         Enemy<Spark>("Spark", 20, -8, null, ("damage", 5));
 
-        var ship = Enemy<BombingShip>("BombingShip", 26, -10, null, ("bomb", bomb));
+        var ship = Drag(Enemy<BombingShip>("BombingShip", 26, -10, null, ("bomb", bomb)), 1);
         Add<BombingStartArea>(Body("BombingStartArea", 14, -9, null, null, 4, 4, trigger: true, rigid: false), ("bomberShip", ship));
 
-        var drones = Enemy<Drone>("Drone", 0, 0, null, ("explosionEffect", Effect("Explosion")), ("bomb", bomb));
+        var drones = Drag(Enemy<Drone>("Drone", 0, 0, null, ("explosionEffect", Effect("Explosion")), ("bomb", bomb)), 3);
         BossHouse<Stage3BossBGMStarter>(30, 0, parent =>
         {
             var kidan = EnemyPrefab<Kurobe_Kidan>("Kurobe_Kidan");
             var barrier = EnemyPrefab<Kurobee_Barriar>("Kurobee_Barriar");
             barrier.GetComponent<Collider2D>().isTrigger = true;
             return Enemy<Kurobee>("Kurobee", 30, 2, parent, ("barrier", barrier), ("normalBullet", Bullet<EnemyBullet>("EnemyBullet")),
-                ("bounceBall", EnemyPrefab<BounceBall>("BounceBall")), ("barrierBlockKiller", Bullet<BarriarBlockKiller>("BarriarBlockKiller")),
+                ("bounceBall", Bouncy(EnemyPrefab<BounceBall>("BounceBall"))), ("barrierBlockKiller", Bullet<BarriarBlockKiller>("BarriarBlockKiller")),
                 ("kidan", kidan), ("appearEffect", Effect("AppearEffect")), ("drone", Prefab(drones)),
-                ("kurage", EnemyPrefab<Kurage>("Kurage")), ("sakana", EnemyPrefab<FollowEnemy>("Sakana")), ("chargeAnime", new Sprite()));
+                ("kurage", Drag(EnemyPrefab<Kurage>("Kurage"), 2)), ("sakana", EnemyPrefab<FollowEnemy>("Sakana")), ("chargeAnime", new Sprite()));
         });
     }
 
@@ -241,8 +255,8 @@ public static partial class Scenes
         CheckPoint(10, 20, 0);
         var moveArea = Body("AttackShipMoveArea", 33, 0, null, null, 6, 12, trigger: true, rigid: false);
         var bomb = BombPrefab<Bomb>("Bomb", 3f);
-        BossHouse<Stage3BossBGMStarter>(30, 0, parent => Enemy<AttackShip>("AttackShip", 34, 0, parent, ("moveArea", moveArea),
+        BossHouse<Stage3BossBGMStarter>(30, 0, parent => Drag(Enemy<AttackShip>("AttackShip", 34, 0, parent, ("moveArea", moveArea),
             ("bomb", bomb), ("missle", Missile<Missile>("Missile")), ("enemyBullet", Bullet<EnemyBullet>("EnemyBullet")),
-            ("bombingShip", EnemyPrefab<BombingShip>("BombingShip", ("bomb", bomb))), ("bombAnimation", Effect("ExplosionAnime"))));
+            ("bombingShip", Drag(EnemyPrefab<BombingShip>("BombingShip", ("bomb", bomb)), 1)), ("bombAnimation", Effect("ExplosionAnime"))), 1));
     }
 }

@@ -135,13 +135,16 @@ public class StageTests
         for (int step = 0; step < 2400 && boss.HP > 0; step++)
         {
             Vector3 b = boss.transform.position, p = Player.transform.position;
-            if (!drawing)
+            var v = boss.GetComponent<Rigidbody2D>().velocity;
+            if (!drawing && System.Math.Abs(v.x) < 0.1f && (b.x > 38 || b.x < 22))
+                Steer(s, b);
+            else if (!drawing)
             {
                 var above = new Vector3(b.x, b.y + 3.6f);
-                if ((above - p).magnitude < 0.6f && Player.KakomiEnergy > 90)
+                if ((above - p).magnitude < 0.6f && Player.KakomiEnergy > 90 && (v.x > 0 ? 39 - b.x : b.x - 21) > 6)
                 {
                     s.Do("hold KakomiButton");
-                    side = boss.GetComponent<Rigidbody2D>().velocity.x >= 0 ? 1 : -1;
+                    side = v.x >= 0 ? 1 : -1;
                     drawing = true;
                     start = p;
                     hp = Player.HP;
@@ -162,6 +165,47 @@ public class StageTests
         Assert.Equal(GameState.LevelClear, Find<StageManager>().StateOfGame);
         s.Do("wait 200", "press Return", "wait 1");
         Assert.Equal("Stage2", Scene);
+    }
+
+    [Fact]
+    public void WallsStopThePlayerAndABarrierBlockHoldsEnemiesBackWhileItStands()
+    {
+        var s = Walk(new Session().Do("click Start", "wait 5"), "Vertical 1", 200);
+        Assert.Equal(11, Player.transform.position.y, 2);
+
+        // In Stage2 the Amebas hop toward the player from the lower left; a block is drawn in their way.
+        s.Load("Stage2").Do("axis Horizontal -1", "axis Vertical -1", "wait 27", "axis Horizontal 0", "wait 12", "axis Vertical 0");
+        s = Draw(s, "Vertical 1", 26, "Horizontal -1", 26);
+        s = Walk(s, "Horizontal 1", 28).Do("wait 120");
+        var amebas = Engine.SceneObjects.Where(o => o.name == "Ameba").ToList();
+        Assert.All(amebas, a => Assert.True(a.transform.position.y < -4.6f));
+        s.Do("wait 150");
+        Assert.Null(Named("BarrierBlock(Clone)"));
+        Assert.All(amebas, a => Assert.True(a.transform.position.y > -4));
+    }
+
+    [Fact]
+    public void RefrectWalkEnemyTurnsAtTheWallsOfItsHouseAndKeepsItsSpeed()
+    {
+        var s = Walk(new Session().Do("click Start", "wait 5"), "Vertical -1", 63);
+        s = Walk(s, "Horizontal -1", 40);
+        var body = Find<RefrectWalkEnemy>().GetComponent<Rigidbody2D>();
+        Assert.True(body.velocity.x > 0 && body.velocity.y > 0);
+        s.Do("wait 60");
+        Assert.True(body.velocity.x < 0 && body.velocity.y < 0);
+        Assert.Equal(5, body.velocity.magnitude, 2);
+    }
+
+    [Fact]
+    public void AFlyingBodyPassesOverThePlayerWithoutHurtingIt()
+    {
+        var s = new Session().Load("Stage3").Do("wait 5");
+        s = Walk(s, "Vertical -1", 49);
+        s = Walk(s, "Horizontal 1", 99);
+        var ship = Named("BombingShip");
+        s.Do("wait 220");
+        Assert.True(ship.transform.position.x < Player.transform.position.x - 2);
+        Assert.Equal(100, Player.HP);
     }
 
     [Fact]

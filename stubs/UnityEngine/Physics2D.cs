@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine (not the engine itself): plain 2D physics. Bodies move by their
-// velocity each fixed step, with gravity, drag, forces and constraints; nothing is pushed apart.
-// Overlapping colliders get the trigger or collision messages; area and line queries use boxes.
+// velocity each fixed step, with gravity, drag, forces and constraints; colliders without a body
+// stop bodies (or bounce them), bodies are not pushed off one another. The Air and DroppingObject
+// layers touch only each other. Touching colliders get the trigger or collision messages; area
+// and line queries use boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,9 +50,18 @@ namespace UnityEngine
         }
     }
 
+    public class PhysicsMaterial2D : Object
+    {
+        public float bounciness;
+    }
+
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
+        public PhysicsMaterial2D sharedMaterial;
+
+        /// <summary>How near two colliders count as touching, so that a body resting against a wall touches it.</summary>
+        internal const float ContactOffset = 0.01f;
 
         internal Vector2 Center => transform.position;
 
@@ -76,7 +87,20 @@ namespace UnityEngine
             return c.x + e.x >= min.x && c.x - e.x <= max.x && c.y + e.y >= min.y && c.y - e.y <= max.y;
         }
 
-        internal virtual bool Overlaps(Collider2D other) => other.MeetsBox(Center - Extents, Center + Extents);
+        internal virtual bool Overlaps(Collider2D other)
+        {
+            var offset = new Vector2(ContactOffset, ContactOffset);
+            return other.MeetsBox(Center - Extents - offset, Center + Extents + offset);
+        }
+
+        /// <summary>The shortest move that takes this collider out of the wall; zero when they don't overlap.</summary>
+        internal virtual Vector2 PushOutOf(Collider2D wall)
+        {
+            Vector2 d = Center - wall.Center, e = Extents + wall.Extents;
+            float x = e.x - Math.Abs(d.x), y = e.y - Math.Abs(d.y);
+            if (x <= 0 || y <= 0) return Vector2.zero;
+            return x < y ? new Vector2(d.x < 0 ? -x : x, 0) : new Vector2(0, d.y < 0 ? -y : y);
+        }
 
         // The segment from a to b crosses the collider's box (slab test).
         internal bool Crosses(Vector2 a, Vector2 b)
@@ -119,10 +143,25 @@ namespace UnityEngine
         internal override bool Overlaps(Collider2D other)
         {
             if (other is CircleCollider2D circle)
-                return (Center - circle.Center).magnitude <= WorldRadius + circle.WorldRadius;
+                return (Center - circle.Center).magnitude <= WorldRadius + circle.WorldRadius + ContactOffset;
             Vector2 min = other.Center - other.Extents, max = other.Center + other.Extents;
             var nearest = new Vector2(Mathf.Clamp(Center.x, min.x, max.x), Mathf.Clamp(Center.y, min.y, max.y));
-            return (Center - nearest).magnitude <= WorldRadius;
+            return (Center - nearest).magnitude <= WorldRadius + ContactOffset;
+        }
+
+        internal override Vector2 PushOutOf(Collider2D wall)
+        {
+            Vector2 d = Center - wall.Center;
+            if (wall is CircleCollider2D circle)
+            {
+                float depth = WorldRadius + circle.WorldRadius - d.magnitude;
+                return depth <= 0 ? Vector2.zero : (d.magnitude > 0 ? d.normalized : Vector2.up) * depth;
+            }
+            Vector2 min = wall.Center - wall.Extents, max = wall.Center + wall.Extents;
+            var outside = Center - new Vector2(Mathf.Clamp(Center.x, min.x, max.x), Mathf.Clamp(Center.y, min.y, max.y));
+            if (outside.magnitude > 0)
+                return outside.magnitude >= WorldRadius ? Vector2.zero : outside.normalized * (WorldRadius - outside.magnitude);
+            return base.PushOutOf(wall);
         }
     }
 
@@ -152,6 +191,11 @@ namespace UnityEngine
 
         internal static void Reset() => touching.Clear();
 
+        static bool Flying(GameObject o) => o.layer == LayerMask.NameToLayer("Air") || o.layer == LayerMask.NameToLayer("DroppingObject");
+
+        /// <summary>The project's layer settings: Air and DroppingObject touch only each other.</summary>
+        static bool LayersTouch(Collider2D a, Collider2D b) => Flying(a.gameObject) == Flying(b.gameObject);
+
         static List<Collider2D> Colliders() =>
             Engine.ActiveObjects().SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.Live).ToList();
 
@@ -171,18 +215,33 @@ namespace UnityEngine
                 body.Step(dt);
 
             var colliders = Colliders();
+            var walls = colliders.Where(c => !c.isTrigger && c.Body == null).ToList();
+            foreach (var col in colliders.Where(c => !c.isTrigger && c.Body != null && !c.Body.isKinematic))
+                foreach (var wall in walls.Where(w => LayersTouch(col, w)))
+                    Stop(col.Body, col.PushOutOf(wall), col.sharedMaterial == null ? 0 : col.sharedMaterial.bounciness);
+
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (a.gameObject == b.gameObject || (a.Body == null && b.Body == null) || !a.Overlaps(b)) continue;
+                    if (a.gameObject == b.gameObject || (a.Body == null && b.Body == null) || !LayersTouch(a, b) || !a.Overlaps(b)) continue;
                     now.Add((a, b));
                     Contact(a, b, touching.Contains((a, b)) ? "Stay" : "Enter");
                 }
             foreach (var pair in touching)
                 if (!now.Contains(pair) && pair.Item1.Live && pair.Item2.Live) Contact(pair.Item1, pair.Item2, "Exit");
             touching = now;
+        }
+
+        /// <summary>Moves the body out of a wall; the velocity into it is lost, or reflected times the bounciness.</summary>
+        static void Stop(Rigidbody2D body, Vector2 push, float bounciness)
+        {
+            if (push == Vector2.zero) return;
+            body.transform.position += (Vector3)push;
+            Vector2 normal = push.normalized;
+            float into = body.velocity.x * normal.x + body.velocity.y * normal.y;
+            if (into < 0) body.velocity -= normal * into * (1 + bounciness);
         }
 
         static void Contact(Collider2D a, Collider2D b, string phase)
