@@ -93,6 +93,9 @@ public static class Game
             foreach (var text in o.GetComponents<Text>()) lines.Add("text " + o.name + ": " + text.text.Replace("\n", " / "));
             foreach (var button in o.GetComponents<Button>()) lines.Add("button " + o.name + (button.interactable ? "" : " (not interactable)"));
             foreach (var slider in o.GetComponents<Slider>()) lines.Add("slider " + o.name + ": " + slider.value);
+            foreach (var dropdown in o.GetComponents<Dropdown>()) lines.Add("dropdown " + o.name + ": " + dropdown.value);
+            foreach (var toggle in o.GetComponents<Toggle>()) lines.Add("toggle " + o.name + ": " + (toggle.isOn ? "on" : "off"));
+            foreach (var field in o.GetComponents<InputField>()) lines.Add("input field " + o.name + ": " + field.text);
             foreach (var player in o.GetComponents<Player>())
                 lines.Add("player " + o.name + " at " + Format(o.transform.position) + "  HP " + player.HP + "  energy " + player.KakomiEnergy.ToString("0"));
             foreach (var enemy in o.GetComponents<EnemyBase>())

@@ -177,7 +177,6 @@ public static partial class Scenes
 
         var house = House<MonsterHouse>("MonsterHouse", -6, -9, 4).transform;
         Enemy<FollowEnemy>("FollowEnemy", -7, -9, house);
-        Enemy<RectFollowEnemy>("RectFollowEnemy", -5, -9, house);
         Bouncy(Enemy<RefrectWalkEnemy>("RefrectWalkEnemy", -6, -10, house, ("firstDir", new Vector2(1, 1))));
 
         BossHouse<Stage1BossBGMStarter>(30, 0, parent =>
@@ -216,6 +215,10 @@ public static partial class Scenes
         Drag(Enemy<Ameba>("Ameba", -8, -8, amebas.transform), 5);
         Drag(Enemy<Ameba>("Ameba", -7, -8, amebas.transform), 5);
 
+        var house = House<MonsterHouse>("MonsterHouse", 8, 4, 4).transform;
+        Enemy<RectFollowEnemy>("RectFollowEnemy", 7, 3, house);
+        Enemy<Syatiku>("Syatiku", 9, 5, house);
+
         BossHouse<Stage2BossBGMStarter>(30, 0, parent => Enemy<SubMarine>("SubMarine", 30, 2, parent,
             ("normalBullet", bullet), ("missle", Missile<NonFollowMissile>("NonFollowMissile"))));
     }
@@ -240,9 +243,11 @@ public static partial class Scenes
         {
             var kidan = EnemyPrefab<Kurobe_Kidan>("Kurobe_Kidan");
             var barrier = EnemyPrefab<Kurobee_Barriar>("Kurobee_Barriar");
+            var bounceBall = Bouncy(EnemyPrefab<BounceBall>("BounceBall"));
+            bounceBall.tag = "BounceBall";
             barrier.GetComponent<Collider2D>().isTrigger = true;
             return Enemy<Kurobee>("Kurobee", 30, 2, parent, ("barrier", barrier), ("normalBullet", Bullet<EnemyBullet>("EnemyBullet")),
-                ("bounceBall", Bouncy(EnemyPrefab<BounceBall>("BounceBall"))), ("barrierBlockKiller", Bullet<BarriarBlockKiller>("BarriarBlockKiller")),
+                ("bounceBall", bounceBall), ("barrierBlockKiller", Bullet<BarriarBlockKiller>("BarriarBlockKiller")),
                 ("kidan", kidan), ("appearEffect", Effect("AppearEffect")), ("drone", Prefab(drones)),
                 ("kurage", Drag(EnemyPrefab<Kurage>("Kurage"), 2)), ("sakana", EnemyPrefab<FollowEnemy>("Sakana")), ("chargeAnime", new Sprite()));
         });

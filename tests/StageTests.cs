@@ -135,6 +135,7 @@ public class StageTests
         for (int step = 0; step < 2400 && boss.HP > 0; step++)
         {
             Vector3 b = boss.transform.position, p = Player.transform.position;
+            Assert.True(System.Math.Abs(b.x - 30) < 9.5f && System.Math.Abs(b.y) < 9.5f && System.Math.Abs(p.x - 30) < 9.5f && System.Math.Abs(p.y) < 9.5f);
             var v = boss.GetComponent<Rigidbody2D>().velocity;
             if (!drawing && System.Math.Abs(v.x) < 0.1f && (b.x > 38 || b.x < 22))
                 Steer(s, b);
@@ -206,6 +207,64 @@ public class StageTests
         s.Do("wait 220");
         Assert.True(ship.transform.position.x < Player.transform.position.x - 2);
         Assert.Equal(100, Player.HP);
+    }
+
+    [Fact]
+    public void TheMonsterHouseShutsItsWallsUntilItsEnemiesAreBeaten()
+    {
+        var s = Walk(new Session().Do("click Start", "wait 5"), "Vertical -1", 63);
+        s = Walk(s, "Horizontal -1", 40);
+        Assert.Equal(4, Engine.SceneObjects.Count(o => o.activeInHierarchy && o.tag == "Field" && o.transform.parent?.name == "MonsterHouse"));
+
+        // A player sweeps the house from the corner farthest from an enemy (waiting for a chaser to come
+        // near first) and lets go as soon as that enemy lies inside the rectangle.
+        float minX = -9, maxX = -3, minY = -11, maxY = -6;
+        for (int round = 0; round < 12; round++)
+        {
+            var target = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.tag == "Enemy" && o.transform.parent?.name == "MonsterHouse"
+                && o.layer != LayerMask.NameToLayer("Air")).OrderBy(o => o.GetComponent<RefrectWalkEnemy>() != null).FirstOrDefault();
+            if (target == null) break;
+            var t = target.transform.position;
+            var corner = new[] { new Vector3(minX, minY), new Vector3(minX, maxY), new Vector3(maxX, minY), new Vector3(maxX, maxY) }
+                .OrderByDescending(k => (k - t).magnitude).First();
+            for (int i = 0; i < 60 && (Player.transform.position - corner).magnitude > 0.2f; i++) Steer(s, corner);
+            s.Do("axis Horizontal 0", "axis Vertical 0");
+            for (int i = 0; i < 90 && target.GetComponent<FollowEnemy>() != null && (target.transform.position - Player.transform.position).magnitude > 1.7f; i++)
+                s.Do("wait 1");
+            var p0 = Player.transform.position;
+            var first = new Vector3(corner.x == minX ? maxX : minX, p0.y);
+            s.Do("hold KakomiButton");
+            foreach (var leg in new[] { first, new Vector3(first.x, corner.y == minY ? maxY : minY) })
+                for (int i = 0; i < 60 && (Player.transform.position - leg).magnitude > 0.15f; i++)
+                {
+                    Vector3 q = Player.transform.position, e = target.transform.position;
+                    if ((e.x - p0.x) * (e.x - q.x) < 0 && (e.y - p0.y) * (e.y - q.y) < 0 && System.Math.Min(System.Math.Abs(e.x - p0.x), System.Math.Abs(e.x - q.x)) > 0.9f
+                        && System.Math.Min(System.Math.Abs(e.y - p0.y), System.Math.Abs(e.y - q.y)) > 0.9f) break;
+                    Steer(s, leg);
+                }
+            s.Do("axis Horizontal 0", "axis Vertical 0", "release KakomiButton", "wait 5");
+        }
+        s.Do("wait 150");
+        Assert.Null(Named("MonsterHouse"));
+        Assert.Equal(2, Engine.SceneObjects.Count(o => o.name == "WallTop"));
+    }
+
+    [Fact]
+    public void KurobeeFaintsWhenABounceBallComesBackOffABarrierBlock()
+    {
+        var s = Walk(new Session().Load("Stage3").Do("wait 5"), "Horizontal 1", 160);
+        s = Walk(s, "Vertical 1", 14);
+        // The first volley of three balls is let through; then a block is drawn between the player and Kurobee.
+        while (s.Lines.Count(l => l == "sound: shot1") < 3) s.Do("wait 1");
+        s.Do("wait 85", "axis Horizontal 1", "axis Vertical -1", "wait 14", "axis Vertical 0", "wait 1", "axis Horizontal 0");
+        s = Draw(s, "Vertical 1", 30, "Horizontal -1", 15);
+        var kurobee = Find<Kurobee>().GetComponent<SpriteRenderer>();
+        for (int i = 0; i < 20; i++) Steer(s, new Vector3(Player.transform.position.x, kurobee.transform.position.y));
+        s.Do("axis Vertical 0");
+        int frames = 0;
+        while (kurobee.color != Color.blue && frames++ < 300) s.Do("wait 1");
+        Assert.Contains("sound: katanaClash1", s.Lines);
+        Assert.Equal(Color.blue, kurobee.color);
     }
 
     [Fact]
