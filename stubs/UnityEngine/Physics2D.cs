@@ -144,9 +144,14 @@ namespace UnityEngine
         {
             if (other is CircleCollider2D circle)
                 return (Center - circle.Center).magnitude <= WorldRadius + circle.WorldRadius + ContactOffset;
-            Vector2 min = other.Center - other.Extents, max = other.Center + other.Extents;
-            var nearest = new Vector2(Mathf.Clamp(Center.x, min.x, max.x), Mathf.Clamp(Center.y, min.y, max.y));
-            return (Center - nearest).magnitude <= WorldRadius + ContactOffset;
+            return (Center - NearestOn(other)).magnitude <= WorldRadius + ContactOffset;
+        }
+
+        /// <summary>The point of the other collider's box nearest to this circle's center.</summary>
+        Vector2 NearestOn(Collider2D box)
+        {
+            Vector2 min = box.Center - box.Extents, max = box.Center + box.Extents;
+            return new Vector2(Mathf.Clamp(Center.x, min.x, max.x), Mathf.Clamp(Center.y, min.y, max.y));
         }
 
         internal override Vector2 PushOutOf(Collider2D wall)
@@ -157,8 +162,7 @@ namespace UnityEngine
                 float depth = WorldRadius + circle.WorldRadius - d.magnitude;
                 return depth <= 0 ? Vector2.zero : (d.magnitude > 0 ? d.normalized : Vector2.up) * depth;
             }
-            Vector2 min = wall.Center - wall.Extents, max = wall.Center + wall.Extents;
-            var outside = Center - new Vector2(Mathf.Clamp(Center.x, min.x, max.x), Mathf.Clamp(Center.y, min.y, max.y));
+            var outside = Center - NearestOn(wall);
             if (outside.magnitude > 0)
                 return outside.magnitude >= WorldRadius ? Vector2.zero : outside.normalized * (WorldRadius - outside.magnitude);
             return base.PushOutOf(wall);
@@ -216,9 +220,13 @@ namespace UnityEngine
 
             var colliders = Colliders();
             var walls = colliders.Where(c => !c.isTrigger && c.Body == null).ToList();
-            foreach (var col in colliders.Where(c => !c.isTrigger && c.Body != null && !c.Body.isKinematic))
+            foreach (var col in colliders.Where(c => !c.isTrigger))
+            {
+                var body = col.Body;
+                if (body == null || body.isKinematic) continue;
                 foreach (var wall in walls.Where(w => LayersTouch(col, w)))
-                    Stop(col.Body, col.PushOutOf(wall), col.sharedMaterial == null ? 0 : col.sharedMaterial.bounciness);
+                    Stop(body, col.PushOutOf(wall), col.sharedMaterial == null ? 0 : col.sharedMaterial.bounciness);
+            }
 
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
