@@ -259,13 +259,14 @@ public static partial class Scenes
         Walls(-12, 40, -12, 12);
         CheckPoint(10, 20, 0);
         // The AttackShip's shadow sweeps x 33.5..36, y -4..4. Its BombingShip sets out from the area's
-        // left edge, so the first bombs lie where the returning ship's shadow passes over them.
+        // left edge, so the first bombs lie where the returning ship's shadow passes over them. The ship flies
+        // 4.5 above its shadow: a bomb trapped under the shadow starts outside the ship and rises into it.
         var moveArea = Body("AttackShipMoveArea", 34.75f, 0, null, null, 2.5f, 8, trigger: true, rigid: false);
         var bomb = BombPrefab<Bomb>("Bomb", 3f);
         var bombingShip = Drag(EnemyPrefab<BombingShip>("BombingShip", ("bomb", bomb), ("bombTimeLimit", 10f), ("bombDisparsion", 1.5f)), 1);
         BossHouse<Stage3BossBGMStarter>(30, 0, parent =>
         {
-            var ship = Drag(Enemy<AttackShip>("AttackShip", 34, 0, parent, ("moveArea", moveArea), ("moveSpeed", 2f),
+            var ship = Drag(Enemy<AttackShip>("AttackShip", 34, 0, parent, ("moveArea", moveArea), ("moveSpeed", 2f), ("hightOfEnemy", 4.5f),
                 ("bomb", bomb), ("missle", Missile<Missile>("Missile")), ("enemyBullet", Bullet<EnemyBullet>("EnemyBullet")),
                 ("bombingShip", bombingShip), ("bombAnimation", Effect("ExplosionAnime"))), 1);
             ship.GetComponent<CircleCollider2D>().radius = 2;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -309,4 +310,155 @@ public class StageTests
         stage.SetGameState(GameState.LevelClear);
         Assert.Equal(10 + 9900 + 200, Data.score);
     }
+
+    /// <summary>
+    /// The least room, over the next 0.8 s, between the player moving along dir and each hazard. Bullets fly
+    /// straight, missiles turn toward the player; both end at the field's edge and at barrier blocks.
+    /// </summary>
+    static float Room(Vector3 p, Vector3 dir, List<(Vector3 at, Vector3 velocity, float reach, bool homing)> hazards, List<Bounds> blocks)
+    {
+        float least = float.MaxValue;
+        foreach (var h in hazards)
+        {
+            Vector3 m = h.at, v = h.velocity;
+            for (int k = 1; k <= 40; k++)
+            {
+                var q = p + dir * 8.5f * 0.02f * k;
+                q = new Vector3(System.Math.Clamp(q.x, 21f, 39f), System.Math.Clamp(q.y, -9f, 9f));
+                if (h.homing && v.magnitude > 0.1f)
+                {
+                    var want = q - m;
+                    float turn = System.Math.Min(Vector3.Angle(v, want), 2f);
+                    v = Quaternion.AngleAxis(v.x * want.y - v.y * want.x >= 0 ? turn : -turn, Vector3.forward) * v;
+                }
+                m += v * 0.02f;
+                if (System.Math.Abs(m.x - 30) > 9 || System.Math.Abs(m.y) > 9
+                    || blocks.Any(b => m.x > b.min.x - 0.5f && m.x < b.max.x + 0.5f && m.y > b.min.y - 0.5f && m.y < b.max.y + 0.5f)) break;
+                least = System.Math.Min(least, (q - m).magnitude - h.reach);
+            }
+        }
+        return least;
+    }
+
+    [Fact]
+    public void BombsTrappedUnderTheAttackShipTakeItsThreeHitsAndAKeyOpensTheEndRoll()
+    {
+        var s = new Session().Do("press P", "press U", "press R", "press O", "press S", "press E", "wait 5", "axis Horizontal 1");
+        for (int i = 0; i < 30 && !s.Lines.Contains("sound: K32"); i++) s.Do("wait 1");
+        Assert.Contains("sound: K32", s.Lines);
+        s.Do("wait 1");
+        // The ship is beaten only by what rises from under its shadow, and it fires from that shadow. A player
+        // dodges while it sweeps; during its bombing run, waits by a bomb near where the ship comes back to,
+        // and encloses that bomb as the shadow comes over it; while it hovers still, keeps a barrier block
+        // over the shadow so that its shots end in the block, drawing a new block around the last one.
+        var ship = Find<AttackShip>().gameObject;
+        var shadow = Engine.SceneObjects.First(o => o.transform.parent == ship.transform).transform;
+        Vector3 home = shadow.position, last = home;
+        s.Do("wait 12", "axis Horizontal 0");
+        var landed = new Dictionary<GameObject, int>();
+        int enemyLayer = LayerMask.NameToLayer("Enemy"), stillFor = 0;
+        string plan = "dodge";
+        Vector3 a = default, b = default, c = default;
+        GameObject bomb = null;
+        bool passed = false;
+        var stage = Find<StageManager>();
+        for (int frame = 0; frame < 6000 && stage.StateOfGame != GameState.LevelClear; frame += 2)
+        {
+            Assert.True(Player.HP > 0);
+            Vector3 p = Player.transform.position, at = shadow.position;
+            stillFor = (at - last).magnitude < 0.01f ? stillFor + 1 : 0;
+            last = at;
+            var live = Engine.SceneObjects.Where(o => o.activeInHierarchy).ToList();
+            foreach (var o in live.Where(o => o.GetComponent<Bomb>() != null && o.layer == enemyLayer && !landed.ContainsKey(o))) landed[o] = frame;
+            var blocks = live.Where(o => o.GetComponent<BarrierBlock>() != null).ToList();
+            var blockBounds = blocks.Select(o => o.GetComponent<Collider2D>().bounds).ToList();
+            var hazards = live.Where(o => o.GetComponent<EnemyBullet>() != null && o.layer == enemyLayer)
+                .Select(o => (o.transform.position, (Vector3)o.GetComponent<Rigidbody2D>().velocity, 1.3f, o.GetComponent<Missile>() != null))
+                .Concat(live.Where(o => landed.ContainsKey(o) && frame - landed[o] > 500).Select(o => (o.transform.position, Vector3.zero, 2.6f, false)))
+                .Concat(live.Where(o => o.GetComponent<BombExplosion>() != null).Select(o => (o.transform.position, Vector3.zero, 2.2f, false))).ToList();
+            bool Danger(Vector3 q) => live.Any(o => o.GetComponent<BombExplosion>() != null && (o.transform.position - q).magnitude < 2.4f
+                || landed.ContainsKey(o) && frame - landed[o] > 430 && (o.transform.position - q).magnitude < 2.5f);
+            bool bombing = live.Any(o => o.GetComponent<BombingShip>() != null);
+
+            if (plan == "dodge" && at.x > home.x + 2 && Player.KakomiEnergy > 95)
+            {
+                bomb = live.Where(o => landed.ContainsKey(o) && o.layer == enemyLayer && frame - landed[o] < 300 && (o.transform.position - home).magnitude < 2.2f)
+                    .OrderBy(o => (o.transform.position - home).magnitude).FirstOrDefault();
+                if (bomb != null)
+                {
+                    var t = bomb.transform.position;
+                    a = t + new Vector3(-1.3f, t.y > 0 ? -1.3f : 1.3f);
+                    b = new Vector3(t.x + 1.3f, a.y);
+                    c = new Vector3(t.x + 1.3f, 2 * t.y - a.y);
+                    plan = "trap";
+                }
+            }
+            if (plan == "dodge" && stillFor > 8 && !bombing && (at - home).magnitude < 0.3f && Player.KakomiEnergy > 45)
+            {
+                var near = blocks.Where(o => Gap(o.GetComponent<Collider2D>().bounds, at) < 0.45f).ToList();
+                var nearBounds = near.Select(o => o.GetComponent<Collider2D>().bounds).ToList();
+                if (near.Count == 0 || near.Max(o => o.GetComponent<SpriteRenderer>().color.g) < 0.8f)
+                {
+                    float left = System.Math.Max(0.55f, nearBounds.Select(n => at.x - n.min.x + 0.55f).DefaultIfEmpty().Max());
+                    float right = System.Math.Max(1.2f, nearBounds.Select(n => n.max.x - at.x + 0.55f).DefaultIfEmpty().Max());
+                    float half = System.Math.Max(1.2f, nearBounds.Select(n => System.Math.Max(n.max.y - at.y, at.y - n.min.y) + 0.55f).DefaultIfEmpty().Max());
+                    // Of the ways round, the nearest start that keeps clear of bombs about to go off.
+                    var corners = new[] { new Vector3(-left, -half), new Vector3(right, -half), new Vector3(right, half), new Vector3(-left, half) }.Select(v => at + v).ToList();
+                    var way = Enumerable.Range(0, 8).Select(i => (a: corners[i / 2], b: corners[(i / 2 + 1 + i % 2 * 2) % 4], c: corners[(i / 2 + 2) % 4]))
+                        .Where(w => !new[] { w.a, w.b, w.c, (w.a + w.b) / 2, (w.b + w.c) / 2 }.Any(Danger)).OrderBy(w => (w.a - p).magnitude).ToList();
+                    if (way.Count > 0)
+                    {
+                        (a, b, c) = way[0];
+                        plan = "block";
+                    }
+                }
+            }
+
+            if (plan == "block" || plan == "trap" && !bombing && (at - bomb.transform.position).magnitude < 4)
+            {
+                if ((p - a).magnitude < 0.2f)
+                {
+                    s.Do("hold KakomiButton");
+                    plan = plan == "block" ? "drawing block" : "drawing trap";
+                    passed = false;
+                }
+                else Steer(s, a);
+                continue;
+            }
+            if (plan.StartsWith("drawing"))
+            {
+                passed |= (p - b).magnitude < 0.2f;
+                bool done = (p - c).magnitude < 0.2f && (plan == "drawing block" || (at - bomb.transform.position).magnitude < 2);
+                if (done || Player.KakomiEnergy < 8)
+                {
+                    s.Do("axis Horizontal 0", "axis Vertical 0", "release KakomiButton");
+                    plan = "dodge";
+                }
+                else Steer(s, passed ? c : b);
+                continue;
+            }
+
+            var goal = plan == "trap" ? a : stillFor > 8 ? p : new Vector3(38.9f, at.y > 0 ? -6 : 6);
+            var toGoal = goal - p;
+            var want = toGoal.magnitude < 0.2f ? Vector3.zero : toGoal.normalized;
+            if (Room(p, want, hazards, blockBounds) >= 1)
+            {
+                if (toGoal.magnitude < 1) Steer(s, goal);
+                else s.Do($"axis Horizontal {want.x}", $"axis Vertical {want.y}");
+                continue;
+            }
+            var dir = Enumerable.Range(0, 16).Select(k => new Vector3((float)System.Math.Cos(k * System.Math.PI / 8), (float)System.Math.Sin(k * System.Math.PI / 8)))
+                .Append(Vector3.zero).OrderByDescending(d => System.Math.Min(Room(p, d, hazards, blockBounds), 2f) - (d - want).magnitude * 0.1f
+                    - (System.Math.Abs(p.y + d.y * 4) > 7.5f ? 0.4f : 0)).First();
+            s.Do($"axis Horizontal {dir.x}", $"axis Vertical {dir.y}");
+        }
+        Assert.Equal(GameState.LevelClear, stage.StateOfGame);
+        Assert.Equal(2, s.Lines.Count(l => l == "sound: KClear"));
+        s.Do("axis Horizontal 0", "axis Vertical 0", "wait 200", "press Return", "wait 1");
+        Assert.Equal("EndRoll", Scene);
+    }
+
+    /// <summary>How far a point lies outside a box.</summary>
+    static float Gap(Bounds box, Vector3 q) =>
+        new Vector2(System.Math.Max(0, System.Math.Max(box.min.x - q.x, q.x - box.max.x)), System.Math.Max(0, System.Math.Max(box.min.y - q.y, q.y - box.max.y))).magnitude;
 }
