@@ -99,7 +99,7 @@ public static class Game
             foreach (var player in o.GetComponents<Player>())
                 lines.Add("player " + o.name + " at " + Format(o.transform.position) + "  HP " + player.HP + "  energy " + player.KakomiEnergy.ToString("0"));
             foreach (var enemy in o.GetComponents<EnemyBase>())
-                if (o.tag == "Enemy") lines.Add("enemy " + o.name + " at " + Format(o.transform.position) + "  HP " + enemy.HP);
+                if (o.tag == "Enemy" || o.tag == "BounceBall") lines.Add("enemy " + o.name + " at " + Format(o.transform.position) + "  HP " + enemy.HP);
         }
         lines.AddRange(Engine.GuiLabels.Select(l => "label: " + l));
         return string.Join("\n", lines);

@@ -233,7 +233,8 @@ public static partial class Scenes
         var drone = Drag(Enemy<Drone>("Drone", 4, 2, null, ("explosionEffect", Effect("Explosion")), ("bomb", bomb),
             ("moveSpeed", 0f), ("limitPlayerDistance", 100f)), 3);
         Drag(Enemy<Kurage>("Kurage", 16, 8), 2);
-        Enemy<Spark>("Spark", 20, -8, null, ("damage", 5));
+        // The Spark runs up and down at x 17, clear of the boss house's left wall at x 20.
+        Enemy<Spark>("Spark", 17, -8, null, ("damage", 5));
 
         var ship = Drag(Enemy<BombingShip>("BombingShip", 26, -10, null, ("bomb", bomb)), 1);
         Add<BombingStartArea>(Body("BombingStartArea", 14, -9, null, null, 4, 4, trigger: true, rigid: false), ("bomberShip", ship));

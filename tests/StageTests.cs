@@ -257,6 +257,7 @@ public class StageTests
         s = Walk(s, "Vertical 1", 14);
         // The first volley of three balls is let through; then a block is drawn between the player and Kurobee.
         while (s.Lines.Count(l => l == "sound: shot1") < 3) s.Do("wait 1");
+        Assert.Contains("enemy BounceBall(Clone) at ", Game.Show());
         s.Do("wait 85", "axis Horizontal 1", "axis Vertical -1", "wait 14", "axis Vertical 0", "wait 1", "axis Horizontal 0");
         s = Draw(s, "Vertical 1", 30, "Horizontal -1", 15);
         var kurobee = Find<Kurobee>().GetComponent<SpriteRenderer>();
@@ -266,6 +267,12 @@ public class StageTests
         while (kurobee.color != Color.blue && frames++ < 300) s.Do("wait 1");
         Assert.Contains("sound: katanaClash1", s.Lines);
         Assert.Equal(Color.blue, kurobee.color);
+        // The Spark keeps its lane, clear of the house's walls, and keeps running along it.
+        var spark = Named("Spark").transform;
+        float y = spark.position.y;
+        s.Do("wait 30");
+        Assert.Equal(17, spark.position.x);
+        Assert.NotEqual(y, spark.position.y);
     }
 
     [Fact]

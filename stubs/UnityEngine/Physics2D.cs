@@ -242,9 +242,11 @@ namespace UnityEngine
             touching = now;
         }
 
-        /// <summary>Moves the body out of a wall; the velocity into it is lost, or reflected times the bounciness.</summary>
+        /// <summary>Moves the body out of a wall along its free axes; the velocity into it is lost, or reflected times the bounciness.</summary>
         static void Stop(Rigidbody2D body, Vector2 push, float bounciness)
         {
+            if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) push.x = 0;
+            if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) push.y = 0;
             if (push == Vector2.zero) return;
             body.transform.position += (Vector3)push;
             Vector2 normal = push.normalized;
