@@ -38,13 +38,20 @@ namespace UnityEngine
 
         public void AddTorque(float torque) => angularVelocity += torque;
 
+        /// <summary>The vector without its parts along the axes that the constraints freeze.</summary>
+        internal Vector2 AlongFreeAxes(Vector2 v)
+        {
+            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+            return v;
+        }
+
         internal void Step(float dt)
         {
             if (!isKinematic) velocity += (new Vector2(0, -9.81f) * gravityScale + force) * dt;
             force = Vector2.zero;
             velocity *= 1f / (1f + drag * dt);
-            if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) velocity.x = 0;
-            if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) velocity.y = 0;
+            velocity = AlongFreeAxes(velocity);
             transform.position += (Vector3)(velocity * dt);
             if (!freezeRotation) transform.rotation = transform.rotation * Quaternion.Euler(0, 0, angularVelocity * dt);
         }
@@ -245,8 +252,7 @@ namespace UnityEngine
         /// <summary>Moves the body out of a wall along its free axes; the velocity into it is lost, or reflected times the bounciness.</summary>
         static void Stop(Rigidbody2D body, Vector2 push, float bounciness)
         {
-            if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) push.x = 0;
-            if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) push.y = 0;
+            push = body.AlongFreeAxes(push);
             if (push == Vector2.zero) return;
             body.transform.position += (Vector3)push;
             Vector2 normal = push.normalized;
