@@ -137,7 +137,10 @@ public class GameClear : MonoBehaviour
                 RankingBase.SaveRanking(Score, str, RankingEA);
                 SceneManager.LoadScene("RankingHard");
                 break;
+
+            default:
+                SceneManager.LoadScene("Title_Scene");
+                break;
         }
-        SceneManager.LoadScene("Title_Scene");
     }
 }

@@ -105,8 +105,9 @@ public class MenuTests
         Data.SetScore(300);
         s.Load("GameClear");
         Assert.StartsWith("Score  300\n\nYou rankin 1st", Find<Text>("rankin").text);
-        s.Do("type InputField Bo", "click Register");
+        s.Do("type InputField Bo", "click Register", "wait 1");
         Assert.Equal(2, RankingBase.Return_Rankin("Score/test1", 300));
+        Assert.Equal("RankingEasy", Scene);
     }
 
     [Fact]
