@@ -189,7 +189,8 @@ public class VSmodeStageManager : MonoBehaviour {
         // 待機時間をフレーム数で計算
         int flameCounter = 0;
         // Frames still pass while timeScale is 0, so this counts 60 rendered frames regardless of
-        // the pause, and the game then starts with timeScale set back to 1.
+        // the pause, and the game then starts with timeScale set back to 1 unless pause was
+        // pressed meanwhile.
         while(flameCounter < 60){
             flameCounter ++;
             yield return null;
@@ -198,7 +199,7 @@ public class VSmodeStageManager : MonoBehaviour {
         guiMgr.GetComponent<VSmodeGUIManager>().StartGame();
         
         // ゲームを再開
-        Time.timeScale = 1;
+        Time.timeScale = isPause ? 0 : 1;
 
         yield return null;
     }
@@ -251,7 +252,7 @@ public class VSmodeStageManager : MonoBehaviour {
             }
         }
         // panic状態時に処理
-        if(isInPanicTime && Time.fixedTime - lastBombingTime > bombingInterval * (TimeLeft / panicTimeStartTimeLeft + 0.1f)){
+        if(isInPanicTime && IsFinish == false && Time.fixedTime - lastBombingTime > bombingInterval * (TimeLeft / panicTimeStartTimeLeft + 0.1f)){
             // 爆弾を生成する
             InstantiateBomb();
             // 爆弾を生成した時間を記録する

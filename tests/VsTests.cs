@@ -59,5 +59,20 @@ public class VsTests
         s.Do("wait 360");
         Assert.Contains("sound: fall", s.Lines);
         Assert.NotNull(Engine.SceneObjects.FirstOrDefault(o => o.name == "VSmodeBomb(Clone)"));
+        // None fall once the round is over.
+        s.Do("wait 2160");
+        int falls = s.Lines.Count(l => l == "sound: fall");
+        s.Do("wait 120");
+        Assert.NotEqual("", Winner);
+        Assert.Equal(falls, s.Lines.Count(l => l == "sound: fall"));
+    }
+
+    [Fact]
+    public void PausePressedDuringTheIntroHoldsTheRound()
+    {
+        var s = new Session().Do("click Vs", "click Start", "wait 10", "press Pause", "wait 120");
+        Assert.Equal(0f, Time.timeScale);
+        s.Do("press Pause");
+        Assert.Equal(1f, Time.timeScale);
     }
 }
