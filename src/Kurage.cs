@@ -28,7 +28,7 @@ public class Kurage : EnemyBase
     protected override void EnemyInit()
     {
         hitDamage = 3;
-        if (SingletonMonoBehaviour<GameDataManager>.Instance.difficulity==Difficulity.Normal)
+        if (SingletonMonoBehaviour<GameDataManager>.Instance.difficulity==Difficulity.Easy)
         {
             hitDamage = 1;
         }
@@ -38,6 +38,7 @@ public class Kurage : EnemyBase
         }
         HP = 5;
         isBiribiri = true;
+        IsMuteki = true;
         lastMoveTime = Time.fixedTime;
         lastBiriBiriChangeTime = Time.fixedTime;
         sprRen = GetComponent<SpriteRenderer>();

@@ -220,7 +220,7 @@ public class StageManager : MonoBehaviour
             int comboTemp = nowCombo;
             nowCombo = 0;
             AddPointToScore((int)timeLeft * scoreOfTime);
-            AddPointToScore(comboTemp * scoreOfCombo);
+            AddPointToScore(comboTemp * scoreOfCombo, 0);
             StartCoroutine(StartClearGimmic());
             SingletonMonoBehaviour<GameDataManager>.Instance.SetScore(score);
             SingletonMonoBehaviour<AudioManager>.Instance.StopBGM();

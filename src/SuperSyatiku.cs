@@ -197,6 +197,7 @@ public class SuperSyatiku : BossBase {
         if (lastHitTime == -1)
         {
             lastHitTime = Time.fixedTime;
+            isGoingleft = !isGoingleft;
         }
         if (Time.fixedTime - lastHitTime > hitIngnoreTime)
         {
@@ -249,7 +250,7 @@ public class SuperSyatiku : BossBase {
             yield return new WaitForSeconds(0.05f);
         }
         IsMuteki = false;
-        isStopMoving = false;
+        isStopMoving = isCharging;
     }
 
     /// <summary>

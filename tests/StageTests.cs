@@ -47,6 +47,9 @@ public class StageTests
         Assert.Equal(90, Player.HP);
         Assert.Contains("sound: damage", s.Lines);
         Assert.Equal("90/100", Find<Text>("HP").text);
+        // On Normal an electrified Kurage's touch costs 3.
+        Walk(Walk(new Session().Load("Stage3").Do("wait 5"), "Vertical 1", 50), "Horizontal 1", 100);
+        Assert.Equal(97, Player.HP);
     }
 
     [Fact]
@@ -127,19 +130,46 @@ public class StageTests
         Assert.Equal(GameState.BossBattle, Find<StageManager>().StateOfGame);
         Assert.Equal("sound: K12", s.Lines.Last(l => l.StartsWith("sound: K")));
         // A player watches the boss: waits above it, then draws around it toward the side it moves to,
-        // and lets go early when hit or out of energy.
+        // and lets go early when hit or out of energy. Once hit, the boss stands still while it charges
+        // its energy balls, and the player draws a small rectangle from the nearest corner around it.
         var boss = Find<SuperSyatiku>();
-        bool drawing = false;
+        bool drawing = false, around = false;
         Vector3 start = Vector3.zero;
-        int hp = 0;
-        float side = 1;
+        int hp = 0, resting = 0;
+        float side = 1, firstHit = -1;
         for (int step = 0; step < 2400 && boss.HP > 0; step++)
         {
             Vector3 b = boss.transform.position, p = Player.transform.position;
             Assert.True(System.Math.Abs(b.x - 30) < 9.5f && System.Math.Abs(b.y) < 9.5f && System.Math.Abs(p.x - 30) < 9.5f && System.Math.Abs(p.y) < 9.5f);
             var v = boss.GetComponent<Rigidbody2D>().velocity;
-            if (!drawing && System.Math.Abs(v.x) < 0.1f && (b.x > 38 || b.x < 22))
-                Steer(s, b);
+            bool charging = v == Vector2.zero && boss.HP < 40 && Named("EnergyBullet(Clone)") == null;
+            // It turns back at walls from the first one on, and keeps still through the charge after a hit.
+            resting = v.x == 0 && !charging ? resting + 1 : 0;
+            Assert.True(resting < 30);
+            if (firstHit < 0 && boss.HP < 40) firstHit = Time.time;
+            if (firstHit > 0 && Time.time - firstHit > 0.5f && Time.time - firstHit < 0.6f) Assert.Equal(Vector2.zero, v);
+            if (!drawing && charging)
+            {
+                var corner = b + new Vector3(p.x < b.x ? -1.6f : 1.6f, p.y < b.y ? -1.6f : 1.6f);
+                if ((corner - p).magnitude < 0.3f && Player.KakomiEnergy > 60)
+                {
+                    s.Do("hold KakomiButton");
+                    drawing = around = true;
+                    start = p;
+                    hp = Player.HP;
+                }
+                else Steer(s, corner);
+            }
+            else if (around)
+            {
+                var far = 2 * b - start;
+                if ((far - p).magnitude < 0.3f || Player.KakomiEnergy < 5 || Player.HP < hp)
+                {
+                    s.Do("release KakomiButton");
+                    drawing = around = false;
+                }
+                else Steer(s, System.Math.Abs(p.y - far.y) > 0.3f ? new Vector3(start.x, far.y) : far);
+            }
             else if (!drawing)
             {
                 var above = new Vector3(b.x, b.y + 3.6f);
@@ -315,7 +345,7 @@ public class StageTests
         var stage = Find<StageManager>();
         stage.AddPointToScore(10, 1);
         stage.SetGameState(GameState.LevelClear);
-        Assert.Equal(10 + 9900 + 200, Data.score);
+        Assert.Equal(10 + 9900 + 100, Data.score);
     }
 
     /// <summary>
