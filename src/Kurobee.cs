@@ -820,6 +820,7 @@ public class Kurobee : BossBase
         moveDir = GetPlayerDirection().normalized;
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("appear");
 
+        isHitSomething = false;
         while (!isHitSomething)
         {
             if (ActionState == BossState.Faint)

@@ -501,7 +501,7 @@ public class Player : CharcterBase
         float inkakomiHeight = Mathf.Abs(stPos.y - endPos.y) - circleCol2D.radius * 2;
         // 囲む領域の大きさがブロックの最小サイズ(包囲領域が取られるので少し大きい数値にしている)より
         // 小さくアラーム発動中の場合は囲み色を赤くする。
-        if ((isEnergyAlarmStart && inkakomiWidth <= minSizeOfBarriarBlock) || inkakomiHeight <= minSizeOfBarriarBlock)
+        if (isEnergyAlarmStart && (inkakomiWidth <= minSizeOfBarriarBlock || inkakomiHeight <= minSizeOfBarriarBlock))
         {
             upSideLineRenderer.material.color = Color.red * 10;
             downSideLineRenderer.material.color = Color.red * 10;
@@ -684,6 +684,8 @@ public class Player : CharcterBase
         {
             InitLine();
             animator.SetBool("IsDead", true);
+            drawingSEsourse.Stop();
+            energyAlarmSESourse.Stop();
             isDead = true;
             rb2D.freezeRotation = false;
         }

@@ -290,6 +290,7 @@ public class SubMarine : BossBase {
         }
 
         moveDir = GetPlayerDirection().normalized * tackleSpeed;
+        isHitSomeThing = false;
         //壁に当たるまで進む
         while (!isHitSomeThing)
         {

@@ -69,7 +69,7 @@ public class Yamaarasi : ShootEnemy
     protected override void Shot()
     {
         var setta = 0.0f;
-        for(var i=0;i<9;i++)
+        for(var i=0;i<8;i++)
         {
             Vector2 shotDirection = new Vector2(Mathf.Cos(setta), Mathf.Sin(setta));
             GameObject obj = Instantiate(bullet);
