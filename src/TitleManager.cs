@@ -28,12 +28,12 @@ public class TitleManager : MonoBehaviour {
 	// 隠し難易度発動のためのキー
 	private KeyCode[] skipCommand = { KeyCode.P, KeyCode.U, KeyCode.R, KeyCode.O, KeyCode.S, KeyCode.E };
 		// カウンター
-	private int skpcmi;
+	private int skipCommandIndex;
 	
 	/// <summary>
 	/// The continue point written when the hidden sequence is completed.
 	/// </summary>
-	private const int lSCPNum = 10;//lastcontinuepoint number
+	private const int lastContinuePointNumber = 10;
 
 	//コントローラー用
 	private string kakomiButtonName = "KakomiButton";
@@ -69,19 +69,19 @@ public class TitleManager : MonoBehaviour {
 				// もしi番目のキーが押されていた際にうごく処理
 				if (Input.GetKeyDown (skipCommand[i])){
 					// キーの配列順が一致していた場合
-					if (skipCommand [i] == skipCommand [skpcmi]) {
+					if (skipCommand [i] == skipCommand [skipCommandIndex]) {
 						//次の配列順を表すために１を足す
-						skpcmi++;
+						skipCommandIndex++;
 					}
 					//もし一致していなかった場合、初期化して再び０から記録
 					else{
 						// A sequence key pressed out of order resets progress to 0, even if it is
 						// the first key. Keys outside the array do not change the counter.
-						skpcmi = 0;
+						skipCommandIndex = 0;
 					}
 					
 					//もし、カウントが入力数と一致した場合
-					if (skpcmi == length){
+					if (skipCommandIndex == length){
 						// Reached after P, U, R, O, S, E in order, which sets Hard, writes the
 						// continue point and loads Stage3Ver2 directly.
 						SingletonMonoBehaviour<AudioManager>.Instance.PlaySE(AUDIO.SE_MAGICCHARGE1);
@@ -89,7 +89,7 @@ public class TitleManager : MonoBehaviour {
 						// 難易度変更
 						SingletonMonoBehaviour<GameDataManager>.Instance.SetDifficulty(Difficulity.Hard);
 							// コンティニューポイントの書き換え
-							SingletonMonoBehaviour<GameDataManager>.Instance.SetLastContinuePointNumber(lSCPNum);
+							SingletonMonoBehaviour<GameDataManager>.Instance.SetLastContinuePointNumber(lastContinuePointNumber);
 						// シーンの移行
 						SceneManager.LoadScene("Stage3Ver2");
 					}
