@@ -63,16 +63,16 @@ public class GameClear : MonoBehaviour
         switch (_difficulity)
         {
             case Difficulity.Easy:
-                string RankingEA = "Score/test1";
-                Rank = RankingBase.Return_Rankin(RankingEA, Score);
+                string RankingPath = "Score/test1";
+                Rank = RankingBase.Return_Rankin(RankingPath, Score);
                 break;
             case Difficulity.Normal:
-                RankingEA = "Score/test2";
-                Rank = RankingBase.Return_Rankin(RankingEA, Score);
+                RankingPath = "Score/test2";
+                Rank = RankingBase.Return_Rankin(RankingPath, Score);
                 break;
             case Difficulity.Hard:
-                RankingEA = "Score/test3";
-                Rank = RankingBase.Return_Rankin(RankingEA, Score);
+                RankingPath = "Score/test3";
+                Rank = RankingBase.Return_Rankin(RankingPath, Score);
                 break;
         }
 
@@ -94,47 +94,47 @@ public class GameClear : MonoBehaviour
         {
             case Difficulity.Easy:
 
-                string RankingEA;
+                string RankingPath;
                 if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
                 {
-                    RankingEA = "Score/test1";
+                    RankingPath = "Score/test1";
                 }
                 else
                 {
-                    RankingEA = "Score/test1";
+                    RankingPath = "Score/test1";
                 }
 
                 // The score is read again here rather than cached from Start, so it is the
                 // singleton's value at the moment of saving.
-                RankingBase.SaveRanking(Score, str, RankingEA);
+                RankingBase.SaveRanking(Score, str, RankingPath);
                 SceneManager.LoadScene("RankingEasy");
                 break;
 
             case Difficulity.Normal:
                 if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
                 {
-                    RankingEA = "Score/test2";
+                    RankingPath = "Score/test2";
                 }
                 else
                 {
-                    RankingEA = "Score/test2";
+                    RankingPath = "Score/test2";
                 }
 
-                RankingBase.SaveRanking(Score, str, RankingEA);
+                RankingBase.SaveRanking(Score, str, RankingPath);
                 SceneManager.LoadScene("RankingNormal");
                 break;
 
             case Difficulity.Hard:
                 if (Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer)
                 {
-                    RankingEA = "Score/test3";
+                    RankingPath = "Score/test3";
                 }
                 else
                 {
-                    RankingEA = "Score/test3";
+                    RankingPath = "Score/test3";
                 }
 
-                RankingBase.SaveRanking(Score, str, RankingEA);
+                RankingBase.SaveRanking(Score, str, RankingPath);
                 SceneManager.LoadScene("RankingHard");
                 break;
 
