@@ -77,7 +77,7 @@ public class GUIManager : MonoBehaviour
         {
             comboCount.color = Color.black;
         }
-        else if(30 > nowCombo)
+        else if(StageManager.maxCombo > nowCombo)
         {
             comboCount.color = Color.white;
         }
