@@ -121,7 +121,7 @@ public class Drone : FlyingEnemyBase
                 }
 
                 //プレイヤーの方向に力を加える
-                rb2D.AddForce((Vector2)(player.transform.position - shadow.transform.position));
+                rb2D.AddForce(player.transform.position - shadow.transform.position);
 
 
             }

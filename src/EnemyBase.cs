@@ -120,7 +120,7 @@ public class EnemyBase : CharcterBase, IEnemy, IAirObject
 
             case Difficulity.Hard:
                 InitOnHard();
-                hitDamage = (int)(hitDamage * 2);
+                hitDamage = hitDamage * 2;
                 break;
         }
     }

@@ -162,7 +162,7 @@ public class FlyingEnemyBase : EnemyBase, IAirObject
                 if (col.gameObject == bodyObj)
                 {
                     DropStart();
-                    rb2D.AddForce((Vector2)(transform.position - col.transform.position), ForceMode2D.Impulse);
+                    rb2D.AddForce(transform.position - col.transform.position, ForceMode2D.Impulse);
 
                 }
             }

@@ -636,12 +636,12 @@ public class Kurobee : BossBase
         }
 
 
-        Debug.Log("HP/MAXHP =" + (double)HP / (double)maxHP);
+        Debug.Log("HP/MAXHP =" + (double)HP / maxHP);
 
         switch (bosslevel)
         {
             case BossLevel.Level1:
-                if ((double)HP / (double)maxHP < lv2StartLifeRatio)
+                if ((double)HP / maxHP < lv2StartLifeRatio)
                 {
                     bosslevel = BossLevel.Level2;
                     oneMoveLen = lv2OneMoveLength;
@@ -662,7 +662,7 @@ public class Kurobee : BossBase
                 break;
 
             case BossLevel.Level2:
-                if ((double)HP / (double)maxHP < lv3StartLifeRatio)
+                if ((double)HP / maxHP < lv3StartLifeRatio)
                 {
                     bosslevel = BossLevel.Level3;
                     oneMoveLen = lv3OneMoveLength;

@@ -109,7 +109,7 @@ public class StageManager : MonoBehaviour
             case (GameState.BossBattle):
                 if (nowCombo > 0)
                 {
-                    float keepTime = maxComboKeepTime - Mathf.Clamp((float)nowCombo / (float)firstComboNumReachMinCKT, 0.0f, 1.0f) * (maxComboKeepTime - minComboKeepTime);
+                    float keepTime = maxComboKeepTime - Mathf.Clamp((float)nowCombo / firstComboNumReachMinCKT, 0.0f, 1.0f) * (maxComboKeepTime - minComboKeepTime);
                     guiMgr.comboTimeLeftRate = 1 - (Time.fixedTime - comboStartTime) / keepTime;
                     if (Time.fixedTime - comboStartTime > keepTime)
                     {

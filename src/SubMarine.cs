@@ -249,7 +249,7 @@ public class SubMarine : BossBase {
             b.GetComponent<Rigidbody2D>().velocity = dir.normalized * bulletSpeed;
         }else
         {
-            b.GetComponent<Rigidbody2D>().velocity = Vector3.Normalize((Vector3)GetPlayerDirection()) * bulletSpeed;
+            b.GetComponent<Rigidbody2D>().velocity = Vector3.Normalize(GetPlayerDirection()) * bulletSpeed;
         }
         yield return new WaitForSeconds(hensaShotInterval);
         isHensaShooting = false;

@@ -85,7 +85,7 @@ public class Tank : ShootEnemy
             moveStartTime = Time.fixedTime;
         }
         
-        if(isMove && Vector2.Distance(goal, (Vector2)this.transform.position) < 0.1)
+        if(isMove && Vector2.Distance(goal, this.transform.position) < 0.1)
         {
             isMove = false;
             moveDir = Vector2.zero;
